@@ -1,0 +1,13 @@
+using ZalmeVan.FocusNet.Models;
+using ZalmeVan.FocusNet.Models.CrystalConfig;
+using Prism.Regions;
+
+namespace ZalmeVan.CoreConfigurator.ViewModels
+{
+    public class AboutViewModel : ViewModelBase
+    {
+        public AboutViewModel(IRegionManager manager) : base(manager)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using ZalmeVan.FocusNet.Models.CrystalConfig;
+using Prism.Events;
+using Prism.Regions;
+using static ZalmeVan.CoreConfigurator.Views.RemoteControlView;
+
+namespace ZalmeVan.CoreConfigurator.ViewModels
+{
+    public class RemoteControlViewModel : ViewModelBase
+    {
+
+        public RemoteControlViewModel(IRegionManager manager) : base(manager)
+        {
+           
+
+        }
+
+    }
+}

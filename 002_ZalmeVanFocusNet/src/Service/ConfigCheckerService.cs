@@ -1,0 +1,13 @@
+namespace ZalmeVan.FocusNet.Service
+{
+    /// <summary>
+    /// Has no members yet.
+    /// </summary>
+    public class ConfigCheckerService
+    {
+        public ConfigCheckerService()
+        {
+            
+        }
+    }
+}

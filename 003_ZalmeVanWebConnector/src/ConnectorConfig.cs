@@ -1,0 +1,20 @@
+namespace ZalmeVan.WebConnector
+{
+    static class ConnectorConfig
+    {
+        public static string ApiEndpoint
+        {
+            get
+            {
+                // With a debugger attached, every service talks to a local server on port 5001
+                // instead.
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    return "https://localhost:5001/api/";
+                }
+
+                return "https://configurator-service.example/api/";
+            }
+        }
+    }
+}
