@@ -159,11 +159,11 @@ namespace ZalmeVan.FocusNet
                 CurrentImportActivity = "reading firmware version config";
                 string _programRoot = System.AppDomain.CurrentDomain.BaseDirectory;
                 // Uses the archived config set for this firmware version if its folder exists,
-                // otherwise the default "config" folder.
-                string configRoot = System.IO.Path.Combine(_programRoot, "configs", "Archives", SdService.FirmwareVersion);
+                // otherwise the default "Config" folder.
+                string configRoot = System.IO.Path.Combine(_programRoot, "Configs", "Archives", SdService.FirmwareVersion);
                 if (!System.IO.Directory.Exists(configRoot))
                 {
-                    configRoot = System.IO.Path.Combine(_programRoot, "config");
+                    configRoot = System.IO.Path.Combine(_programRoot, "Config");
                 }
 
                 SdService.ConfigRoot = configRoot;

@@ -58,7 +58,12 @@ namespace RJCP.IO.Ports
 
         public bool IsDisposed { get; private set; }
 
-        public void Open() => _port.Open();
+        // A closed serial port receives nothing; a pseudo-terminal keeps what came while it was closed: drop that.
+        public void Open()
+        {
+            _port.Open();
+            _port.DiscardInBuffer();
+        }
 
         public override int ReadTimeout
         {

@@ -2,7 +2,6 @@ using ZalmeVan.CoreConfigurator.Contracts.Services;
 using ZalmeVan.CoreConfigurator.Helpers;
 using ZalmeVan.FocusNet.Models;
 using Microsoft.Identity.Client;
-using Prism.Events;
 using Prism.Regions;
 using System;
 using System.Collections.Generic;

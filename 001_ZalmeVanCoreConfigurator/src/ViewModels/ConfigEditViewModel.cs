@@ -1,6 +1,6 @@
 using ZalmeVan.CoreConfigurator.Models;
 using ZalmeVan.CoreConfigurator.Services;
-using ZalmeVan.FocusNet.Models.CrystalConfig;
+using static ZalmeVan.FocusNet.Models.CrystalConfig;
 using Prism.Regions;
 using System.Collections.ObjectModel;
 using System.Linq;

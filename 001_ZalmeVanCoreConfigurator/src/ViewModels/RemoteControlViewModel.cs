@@ -1,5 +1,4 @@
-using ZalmeVan.FocusNet.Models.CrystalConfig;
-using Prism.Events;
+using static ZalmeVan.FocusNet.Models.CrystalConfig;
 using Prism.Regions;
 using static ZalmeVan.CoreConfigurator.Views.RemoteControlView;
 

@@ -173,7 +173,7 @@ namespace ZalmeVan.CoreConfigurator.ViewModels
         {
             App.ResetImportedData();
             var status = await _CFX.RestoreColorProfiles(_selectedValue);
-            if (status == FocusApi.ReadSaberStatus.Success)
+            if (status == FocusApi.ReadSaberStatus.Ok)
             {
                 MessageBoxService.RestoreCompleted();
             }
@@ -188,7 +188,7 @@ namespace ZalmeVan.CoreConfigurator.ViewModels
         {
             App.ResetImportedData();
             var status = await _CFX.RestoreMainConfig(_selectedValue);
-            if (status == FocusApi.ReadSaberStatus.Success)
+            if (status == FocusApi.ReadSaberStatus.Ok)
             {
                 MessageBoxService.RestoreCompleted();
             }
@@ -204,7 +204,7 @@ namespace ZalmeVan.CoreConfigurator.ViewModels
             var fontName = App.SoundFonts[_selectedFontIndex].Name;
             App.ResetImportedData();
             var status = await _CFX.RestoreFontConfig(_selectedValue, fontName);
-            if (status == FocusApi.ReadSaberStatus.Success)
+            if (status == FocusApi.ReadSaberStatus.Ok)
             {
                 MessageBoxService.RestoreCompleted();
             }

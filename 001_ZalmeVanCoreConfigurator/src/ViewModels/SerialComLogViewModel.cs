@@ -1,6 +1,5 @@
 using ZalmeVan.FocusNet.Models;
 using Prism.Commands;
-using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using RJCP.IO.Ports;

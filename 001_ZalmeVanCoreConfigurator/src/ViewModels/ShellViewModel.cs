@@ -104,9 +104,7 @@ namespace ZalmeVan.CoreConfigurator.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    // QuickImport and FontManager have no "View" suffix; nameof gives the bare
-                    // class name, which must match the name the view was registered under.
-                    Navigate(nameof(QuickImport));
+                    Navigate(nameof(QuickImportView));
                 });
             }
         }
@@ -116,7 +114,7 @@ namespace ZalmeVan.CoreConfigurator.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    Navigate(nameof(FontManager));
+                    Navigate(nameof(FontManagerView));
                 });
             }
         }

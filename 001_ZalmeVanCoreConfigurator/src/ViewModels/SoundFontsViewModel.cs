@@ -1,5 +1,4 @@
 using ZalmeVan.FocusNet.Models;
-using Prism.Events;
 using Prism.Regions;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

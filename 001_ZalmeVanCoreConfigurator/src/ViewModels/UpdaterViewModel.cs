@@ -1,5 +1,5 @@
 using ZalmeVan.FocusNet.Models;
-using ZalmeVan.FocusNet.Models.CrystalConfig;
+using static ZalmeVan.FocusNet.Models.CrystalConfig;
 using Prism.Regions;
 
 namespace ZalmeVan.CoreConfigurator.ViewModels

@@ -1,5 +1,5 @@
 using ZalmeVan.FocusNet.Models;
-using ZalmeVan.FocusNet.Models.CrystalConfig;
+using static ZalmeVan.FocusNet.Models.CrystalConfig;
 using ZalmeVan.WebConnector.Models;
 using Prism.Regions;
 using System;

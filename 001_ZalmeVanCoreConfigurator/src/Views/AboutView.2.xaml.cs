@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for AboutView.xaml
     /// </summary>
-    public partial class AboutView : UserControl
+    public partial class AboutView
     {
         /// <summary>
         /// Loads the markup for this view; named elements are not usable before this call returns.

@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for BladeProfilesView.xaml
     /// </summary>
-    public partial class BladeProfilesView : UserControl
+    public partial class BladeProfilesView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for ColorProfilesView.xaml
     /// </summary>
-    public partial class ColorProfilesView : UserControl
+    public partial class ColorProfilesView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ZalmeVan.CoreConfigurator.ViewModels;
 using Telerik.Windows.Controls.Docking;
-using ZalmeVan.CoreConfigurator.Models.Objects;
-using ZalmeVan.CoreConfigurator.Controls;
 using ZalmeVan.FocusNet;
 using System.Threading.Tasks;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
-using ZalmeVan.CoreConfigurator.Commands;
 using ZalmeVan.CoreConfigurator.Models;
 using ZalmeVan.CoreConfigurator.ViewModels;
-using ZalmeVan.FocusNet.Enumerators;
 using ZalmeVan.FocusNet.Models;
 using Prism.Regions;
 using System;

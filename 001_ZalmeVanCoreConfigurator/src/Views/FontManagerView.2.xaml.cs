@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for FontManagerView.xaml
     /// </summary>
-    public partial class FontManagerView : UserControl
+    public partial class FontManagerView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

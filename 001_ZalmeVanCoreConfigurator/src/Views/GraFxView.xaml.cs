@@ -47,9 +47,10 @@ namespace ZalmeVan.CoreConfigurator.Views
         /// </summary>
         int lineIndex;
 
-        public GraFxView(FocusApi CFX)
+        public GraFxView(FocusApi CFX, GraFxViewModel viewModel)
         {
             InitializeComponent();
+            DataContext = viewModel;
 
             _CFX = CFX;
 

@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for QuickImportView.xaml
     /// </summary>
-    public partial class QuickImportView : UserControl
+    public partial class QuickImportView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

@@ -4,10 +4,8 @@ using ZalmeVan.FocusNet;
 using ZalmeVan.FocusNet.Models;
 using ZalmeVan.FocusNet.SdCard;
 using ZalmeVan.WebConnector;
-using ZalmeVan.WebConnector.Exceptions;
 using ZalmeVan.WebConnector.Models;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.DragDrop;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +15,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using static ZalmeVan.FocusNet.Models.SerialConnection;
 using static ZalmeVan.CoreConfigurator.ViewModels.QuickImportViewModel;
 
 namespace ZalmeVan.CoreConfigurator.Views
@@ -1005,7 +1002,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                     var configId = ((ShareableConfigViewModel)rlbShareBladeConfigs.SelectedItem).Id;
                     // The Delete button sits inside the list item template, but the Id comes from
                     // the selected item, not from the row whose button was clicked.
-                    var deleted = await _configsService.DeleteConfigAsync(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes), configId);
+                    var deleted = await _configsService.DeleteConfig(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes), configId);
                     if (deleted)
                     {
                         await SearchOnlineBladeConfigs(); //Refresh gridview

@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for RemoteControlView.xaml
     /// </summary>
-    public partial class RemoteControlView : UserControl
+    public partial class RemoteControlView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

@@ -100,17 +100,17 @@ namespace ZalmeVan.CoreConfigurator.Views
 		/// </summary>
 		private void sldrVolumeMain_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
-			CFX.Commands.SetVolume(VolumeTypes.Main, (int)e.NewValue);
+			CFX.Commands.SetVolume(VolumeTypes.Vol, (int)e.NewValue);
 		}
 
 		private void sldrVolumeUI_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
-			CFX.Commands.SetVolume(VolumeTypes.UI, (int)e.NewValue);
+			CFX.Commands.SetVolume(VolumeTypes.Beep, (int)e.NewValue);
 		}
 
 		private void sldrVolumeVocal_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
-			CFX.Commands.SetVolume(VolumeTypes.Vocal, (int)e.NewValue);
+			CFX.Commands.SetVolume(VolumeTypes.MenuVol, (int)e.NewValue);
 		}
 
 		private void btnReset_Click(object sender, RoutedEventArgs e) => CFX.Commands.Reset();

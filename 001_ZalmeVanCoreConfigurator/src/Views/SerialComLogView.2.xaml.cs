@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for SerialComLogView.xaml
     /// </summary>
-    public partial class SerialComLogView : UserControl
+    public partial class SerialComLogView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

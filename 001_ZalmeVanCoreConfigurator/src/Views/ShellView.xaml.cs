@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Interactivity;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Telerik.Windows.Controls;
@@ -76,6 +75,7 @@ namespace ZalmeVan.CoreConfigurator.Views
             App.ConfigInfoReceived += ConfigInfoReceived;
             _updateFirmware = updateFirmware;
 			_viewModel = viewModel;
+            DataContext = viewModel;
             _simpleIdentityService = simpleIdentityService;
             _azureADB2CIdentityService = azureADB2CIdentityService;
             // The client must be built and its token cache bound before RadWindow_Loaded runs,
@@ -440,7 +440,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                 var result = await App.CFX.ReadSaberData(App.CfxVersion);
                 switch (result)
                 {
-                    case FocusApi.ReadSaberStatus.Success:
+                    case FocusApi.ReadSaberStatus.Ok:
                         StringBuilder sb = new StringBuilder("");
                         // Each check resets its SD service flag after reporting it, so the same
                         // problem is not shown again on the next import unless that import finds
@@ -484,11 +484,11 @@ namespace ZalmeVan.CoreConfigurator.Views
 
                         break;
 
-                    case FocusApi.ReadSaberStatus.ReadingConfigFromSaberFailed:
+                    case FocusApi.ReadSaberStatus.Failed:
                         MessageBoxService.ReadSaberFailed(App.CFX.CurrentImportActivity);
                         break;
 
-                    case FocusApi.ReadSaberStatus.SaberAssociationFailed:
+                    case FocusApi.ReadSaberStatus.IdCheckFailed:
                         // The drive is marked as not discovered so the next read has to find it
                         // again. If the user confirms, the stored ID is cleared with an empty
                         // string.
@@ -539,6 +539,7 @@ namespace ZalmeVan.CoreConfigurator.Views
 
         private async void RadWindow_Loaded(object sender, RoutedEventArgs e)
         {
+            OpenDefaultPanes();
             try
             {
 
@@ -576,8 +577,9 @@ namespace ZalmeVan.CoreConfigurator.Views
             App.UpdateFirmware.DownloadUrl = fwDownloadUrl;
             Dispatcher.Invoke(() => App.UpdateFirmware.ShowDialog());
         }
-        private void menuFirmwareUpdate_Click(object sender, RadRoutedEventArgs e)
+        private async void menuFirmwareUpdate_Click(object sender, RadRoutedEventArgs e)
         {
+            fwDownloadUrl = (await _firmwareVersionsService.GetCurrent(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes)))?.DownloadUrl;
             UpdateFirmWare();
         }
 

@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for SoundFontsView.xaml
     /// </summary>
-    public partial class SoundFontsView : UserControl
+    public partial class SoundFontsView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

@@ -6,7 +6,7 @@ namespace ZalmeVan.CoreConfigurator.Views
     /// <summary>
     /// Interaction logic for UpdaterView.xaml
     /// </summary>
-    public partial class UpdaterView : UserControl
+    public partial class UpdaterView
     {
         /// <summary>
         /// Loads the markup for this view; named elements in the XAML are not usable before this

@@ -1,0 +1,9 @@
+namespace ZalmeVan.CoreConfigurator.Helpers
+{
+    public enum LoginResultType
+    {
+        Success,
+        NoNetworkAvailable,
+        UnknownError
+    }
+}
