@@ -4,6 +4,8 @@
 // It listens where --urls (or ASPNETCORE_URLS) says, e.g. --urls http://127.0.0.1:5080
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -89,8 +91,23 @@ api.MapPut("/simpleidentities", (HttpRequest request, SimpleIdentity identity) =
     }
 });
 
-api.MapGet("/firmwareversions", () => firmwareVersions.FirstOrDefault(f => f.CurrentVersion));
-api.MapGet("/firmwareversions/versions", () => firmwareVersions.OrderByDescending(f => f.ReleaseDate).ToList());
+// Each version's DownloadUrl is the firmware package this service hands out: a zip holding the version's .dat file.
+FirmwareVersion WithUrl(HttpRequest request, FirmwareVersion version)
+{
+    if (version != null) version.DownloadUrl = $"{request.Scheme}://{request.Host}/downloads/firmware-{version.VersionName}.zip";
+    return version;
+}
+api.MapGet("/firmwareversions", (HttpRequest request) => WithUrl(request, firmwareVersions.FirstOrDefault(f => f.CurrentVersion)));
+api.MapGet("/firmwareversions/versions", (HttpRequest request) => firmwareVersions.OrderByDescending(f => f.ReleaseDate).Select(f => WithUrl(request, f)).ToList());
+app.MapGet("/downloads/firmware-{version}.zip", (string version) =>
+{
+    if (!firmwareVersions.Any(f => f.VersionName == version)) return Results.NotFound();
+    var package = new MemoryStream();
+    using (var zip = new ZipArchive(package, ZipArchiveMode.Create, true))
+    using (var writer = new StreamWriter(zip.CreateEntry($"firmware-{version}.dat").Open()))
+        writer.Write($"firmware {version}");
+    return Results.File(package.ToArray(), "application/zip");
+});
 
 api.MapPost("/exceptions", (FatalException exception) =>
 {
@@ -132,6 +149,7 @@ class FirmwareVersion
 {
     public int FirmwareVersionId { get; set; }
     public string VersionName { get; set; }
+    public string DownloadUrl { get; set; }
     public bool CurrentVersion { get; set; }
     public DateTime ReleaseDate { get; set; }
     public string ReleaseType { get; set; }

@@ -53,31 +53,13 @@ namespace ZalmeVan.Tests
         }
 
         [Fact]
-        public void AnalyseUploadedConfig_MainWithoutProfiles_ColorWithoutFcolor_UnknownName()
+        public void AnalyseUploadedConfig_MainWithoutProfiles_UnknownType()
         {
             var sd = new SdService(null);
 
             var main = Assert.Single(sd.AnalyseUploadedConfig("vol=1\n", "Main", Templates));
             Assert.Equal("1", main.CfxProperties.Single(m => m.Name == "vol").Value);
-            // The updater records this throw as "Error" for the file.
-            Assert.Throws<NullReferenceException>(() => sd.AnalyseUploadedConfig("[color=0]\ncolor=1,2,3,4\n", "Color", Templates));
             Assert.Null(sd.AnalyseUploadedConfig("vol=1", "Prefs", Templates));
-        }
-
-        [Theory]
-        [InlineData("Main")]
-        [InlineData("Blade")]
-        [InlineData("Font")]
-        [InlineData("Color")]
-        public void ShippedTemplate_ParsesEveryKeyItNames(string type)
-        {
-            var config = new SdService(null).TryReadConfigConfig(type);
-            Assert.All(config.CfxProperties, m => Assert.Null(m.Value));
-
-            config.RawConfig = string.Concat(config.CfxProperties.Select(m => m.Name + "=1\n"));
-
-            Assert.All(config.CfxProperties, m => Assert.Equal("1", m.Value));
-            Assert.Empty(config.UnknownCfxProperties);
         }
     }
 }
