@@ -97,6 +97,11 @@ namespace Telerik.Windows.Controls
     /// </summary>
     public class RadTabControl : TabControl
     {
+        public RadTabControl()
+        {
+            DarkLook.Apply(this);
+        }
+
         public new event RadSelectionChangedEventHandler SelectionChanged;
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
@@ -108,6 +113,11 @@ namespace Telerik.Windows.Controls
 
     public class RadTabItem : TabItem
     {
+        protected override void OnContentChanged(object oldContent, object newContent)
+        {
+            base.OnContentChanged(oldContent, newContent);
+            DarkLook.ApplyToContent(newContent);
+        }
     }
 
     public class RadListBoxItem : ListBoxItem
@@ -125,6 +135,7 @@ namespace Telerik.Windows.Controls
 
         public RadListBox()
         {
+            DarkLook.Apply(this);
             SelectionMode = SelectionMode.Extended;
         }
 
@@ -213,6 +224,7 @@ namespace Telerik.Windows.Controls
     {
         public RadTreeView()
         {
+            DarkLook.Apply(this);
             SelectionMode = SelectionMode.Extended;
         }
 

@@ -73,6 +73,7 @@ namespace Telerik.Windows.Controls
         protected override void OnContentChanged(object oldContent, object newContent)
         {
             base.OnContentChanged(oldContent, newContent);
+            DarkLook.ApplyToContent(newContent);
             if (newContent is UIElement content)
                 content.PreviewMouseDown += (sender, e) => IsActive = true;
         }
@@ -89,6 +90,7 @@ namespace Telerik.Windows.Controls
     {
         public RadPaneGroup()
         {
+            DarkLook.Apply(this);
             Visibility = Visibility.Collapsed;
         }
 

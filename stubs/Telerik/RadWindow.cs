@@ -22,6 +22,7 @@ namespace Telerik.Windows.Controls
 
         public RadWindow()
         {
+            DarkLook.Apply(this);
             IsVisibleChanged += (sender, e) =>
             {
                 if (IsVisible && _hidden)

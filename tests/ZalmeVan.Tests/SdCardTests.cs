@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
+using ZalmeVan.CoreConfigurator.Services;
 using ZalmeVan.FocusNet;
 using ZalmeVan.FocusNet.CustomExceptions;
 using ZalmeVan.FocusNet.Models;
@@ -96,6 +97,7 @@ namespace ZalmeVan.Tests
 
             Assert.Equal(("70", "30"), (root.CfxProperties.Single(m => m.Name == "vol").Value, root.CfxProperties.Single(m => m.Name == "beep").Value));
             Assert.Equal(new[] { "0-Blue Blade", "1-Profile 1" }, blades.Select(m => m.Name));
+            Assert.All(blades, m => Assert.Equal(m.Index, m.CrystalConfig.Index));
             Assert.Equal(new[] { ("Blue", 1023), ("ColorProfile 1", 0) }, colors.Select(m => (m.Name, m.Color.B)));
             // Ronin takes its profiles from prefs (start_*=-1), Vader from its own font_config.txt.
             Assert.Equal(new[] { ("1-Ronin", "1-Profile 1", "ColorProfile 1"), ("2-Vader", "0-Blue Blade", "Blue") },
@@ -110,6 +112,20 @@ namespace ZalmeVan.Tests
             Assert.True(sd.NumberingError);
             Assert.False(sd.colorConfigPresent);
             Assert.Equal("4-Gap", Path.GetFileName(Assert.Single(sd.fontDirsMissingConfig)));
+        }
+
+        [Fact]
+        public async Task FontConfig_SurvivesTheCloneThatAFontClickGivesTheEditor()
+        {
+            using var card = new Card();
+            CrystalConfig font = null;
+            card.Api.SdService.FontDiscovered += (s, e) => font ??= e.Data.CrystalConfig;
+            await card.Import();
+
+            var clone = CloneService.DeepClone(font);
+
+            Assert.Equal(font.GetConfig(), clone.GetConfig());
+            Assert.Equal(font.FallBackConfigs.Count, clone.FallBackConfigs.Count);
         }
 
         [Fact]

@@ -628,6 +628,7 @@ namespace ZalmeVan.FocusNet.SdCard
         {
             var bladeProfileConfig = TryReadConfigConfigForFirmwareVersion("Blade", ConfigRoot);
             bladeProfileConfig.RawConfig = rawconfig;
+            bladeProfileConfig.Index = bladeProfileIndex - 1;
             var profileProperties = rawconfig.Split('\n').ToList();
             var visibleIndex = 0;
             if (profileProperties[0].Contains("profile="))
