@@ -20,7 +20,7 @@ namespace ZalmeVan.FocusNet
 
         /// <summary>
         /// Signalled by ConfigReceived and waited on by ReadConfig. It is manual-reset, so
-        /// ReadConfig has to Reset it after each wait.
+        /// ReadConfig resets it before its request and after each wait.
         /// </summary>
         readonly ManualResetEvent _cfgRequestResetEvent = new ManualResetEvent (false);
         readonly ManualResetEvent _selectfontResetEvent = new ManualResetEvent (false);
@@ -300,6 +300,7 @@ namespace ZalmeVan.FocusNet
         /// </summary>
         public async Task<General> ReadConfig()
         {
+            _cfgRequestResetEvent.Reset();
             SendCommand("cfgrequest");
             return await Task.Run(() =>
             {

@@ -4,8 +4,8 @@ namespace AutoUpdaterDotNET
 {
     public static class AutoUpdater
     {
-        /// <param name="appCast">The address of the update description the real service would read.</param>
-        public static void Start(string appCast)
+        /// <param name="url">The address of the update description the real service would read.</param>
+        public static void Start(string url)
         {
         }
     }

@@ -6,9 +6,9 @@ using System.Linq;
 
 namespace RJCP.IO.Ports
 {
-    public enum Parity { None, Odd, Even, Mark, Space }
+    public enum Parity { None }
 
-    public enum StopBits { One, One5, Two }
+    public enum StopBits { One = 1 }
 
     public class SerialDataReceivedEventArgs : EventArgs
     {
@@ -20,10 +20,6 @@ namespace RJCP.IO.Ports
 
         public event EventHandler<SerialDataReceivedEventArgs> DataReceived;
 
-        public SerialPortStream() : this(null, 115200, 8, Parity.None, StopBits.One)
-        {
-        }
-
         public SerialPortStream(string port, int baud, int data, Parity parity, StopBits stopbits)
         {
             _port = new System.IO.Ports.SerialPort
@@ -31,23 +27,17 @@ namespace RJCP.IO.Ports
                 BaudRate = baud,
                 DataBits = data,
                 Parity = (System.IO.Ports.Parity)(int)parity,
-                StopBits = stopbits switch
-                {
-                    StopBits.One5 => System.IO.Ports.StopBits.OnePointFive,
-                    StopBits.Two => System.IO.Ports.StopBits.Two,
-                    _ => System.IO.Ports.StopBits.One
-                }
+                StopBits = (System.IO.Ports.StopBits)(int)stopbits,
+                PortName = port
             };
-            if (port != null)
-                _port.PortName = port;
             _port.DataReceived += (s, e) => DataReceived?.Invoke(this, new SerialDataReceivedEventArgs());
         }
 
-        /// <summary>The system's serial ports, plus the ones named in SERIAL_PORTS (separated by ';', ',' or the path separator).</summary>
+        /// <summary>The system's serial ports, plus the ones named in SERIAL_PORTS (separated by ';').</summary>
         public static string[] GetPortNames()
         {
             var extra = (Environment.GetEnvironmentVariable("SERIAL_PORTS") ?? "")
-                .Split(new[] { ';', ',', Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                .Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             string[] system;
             try { system = System.IO.Ports.SerialPort.GetPortNames(); }
             catch (Exception) { system = Array.Empty<string>(); }
@@ -96,7 +86,6 @@ namespace RJCP.IO.Ports
         public override bool CanRead => IsOpen;
         public override bool CanSeek => false;
         public override bool CanWrite => IsOpen;
-        public override bool CanTimeout => true;
         public override long Length => throw new NotSupportedException();
         public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         public override void Flush() => _port.BaseStream.Flush();

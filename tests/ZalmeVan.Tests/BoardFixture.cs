@@ -42,7 +42,8 @@ namespace ZalmeVan.Tests
 
             _socat = Start("socat", "-d", "-d", $"pty,raw,echo=0,link={boardPort}", $"pty,raw,echo=0,link={HostPort}");
             _socat.BeginErrorReadLine();
-            Until(() => File.Exists(boardPort) && File.Exists(HostPort), 5000);
+            if (!Until(() => File.Exists(boardPort) && File.Exists(HostPort), 5000))
+                throw new TimeoutException("socat did not make the pseudo-terminal pair");
 
             if (startBoard)
             {

@@ -25,7 +25,7 @@ namespace ZalmeVan.Tests
         /// Connection gives the board 40 ms to answer its ping; on a busy machine a try can miss that, and it is
         /// tried again, as the app does when the user clicks OK.
         /// </summary>
-        static async Task<bool> Connect(FocusApi api)
+        internal static async Task<bool> Connect(FocusApi api)
         {
             for (var i = 0; ; i++)
                 try { return await api.Connect(); }
@@ -88,18 +88,21 @@ namespace ZalmeVan.Tests
         }
 
         [Fact]
-        public async Task ReadConfig_ReturnsTheBoardsConfig_WithAVolumeSetBefore()
+        public async Task ReadConfig_ReturnsTheBoardsConfig_WithAVolumeSetBefore_EvenAfterAReplyNobodyWaitedFor()
         {
             using var board = new BoardFixture();
             var (_, commands) = await Connected();
             var received = 0;
             commands.CFXConfigReceived += (s, e) => received++;
+            // A reply that comes when no ReadConfig waits, as a late one does.
+            commands.SendCommand("cfgrequest");
+            Assert.True(Until(() => received == 1));
 
             commands.SetVolume(Commands.VolumeTypes.Vol, 33);
             var config = await commands.ReadConfig();
 
             Assert.Equal((33, 50, 40, "3.1", "1"), (config.Vol, config.Menuvol, config.Beep, config.Version, config.Soundbank));
-            Assert.Equal(1, received);
+            Assert.Equal(2, received);
         }
 
         [Fact]

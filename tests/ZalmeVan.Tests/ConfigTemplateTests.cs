@@ -39,7 +39,7 @@ namespace ZalmeVan.Tests
             Assert.Equal(new[] { "flks" }, Missing(main[1]));
             Assert.Equal(new[] { "pname" }, Missing(main[2]));
 
-            Assert.Equal(new[] { "Blue", "[color=1]" }, colors.Select(m => m.Name));
+            Assert.Equal(new[] { "[color=0]", "[color=1]" }, colors.Select(m => m.Name));
             Assert.Equal(new[] { "bcolor", "lcolor", "xcolor", "ecolor", "kcolor", "tcolor", "dcolor", "mcolor", "tridentm" }, Missing(colors[0]));
             Assert.Equal(new[] { "color", "bcolor", "lcolor", "xcolor", "ecolor", "kcolor", "tcolor", "dcolor", "mcolor", "tridentm", "cname" }, Missing(colors[1]));
             Assert.All(colors[1].CfxProperties.Where(m => m.Value == null), m => Assert.Equal("1023,1023,0,0", m.ExampleValue));

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xunit;
 using ZalmeVan.CoreConfigurator.Services;
 using ZalmeVan.FocusNet;
-using ZalmeVan.FocusNet.CustomExceptions;
 using ZalmeVan.FocusNet.Models;
 using ZalmeVan.FocusNet.SdCard;
 using static ZalmeVan.FocusNet.FocusApi;
@@ -49,14 +48,16 @@ namespace ZalmeVan.Tests
             }
 
             /// <summary>
-            /// As the app's Import: connect (retried as the app's prompt lets the user retry: the 40 ms ping probe
-            /// can miss on a loaded machine), request the config, read the card for the board's version.
+            /// As the app's Import: connect (retried as BoardJobTests does), request the config, read the card for
+            /// the board's version.
             /// </summary>
             public async Task<ReadSaberStatus> Import()
             {
-                for (var i = 0; i < 5 && !Api.IsConnected; i++)
-                    try { await Api.Connect(); } catch (ConnectionAttemptFailedError) { }
-                return await Api.ReadSaberData((await Api.Commands.ReadConfig()).Version);
+                if (!Api.IsConnected)
+                    Assert.True(await BoardJobTests.Connect(Api));
+                var config = await Api.Commands.ReadConfig();
+                Assert.NotNull(config);
+                return await Api.ReadSaberData(config.Version);
             }
 
             public void Dispose()

@@ -243,13 +243,6 @@ namespace ZalmeVan.FocusNet.SdCard
                 // normally the newline after "[color=N]". With Windows line endings, the '\n' of
                 // "\r\n" is kept at the start of the raw config instead.
                 colorProfileConfig.RawConfig = rawSection.Split(']')[1].Substring(1);
-                var cnamePropertyValue = colorProfileConfig.CfxProperties.
-                    Where(m => m.Name == "cname")?.
-                    FirstOrDefault()?.Value;
-                if (!string.IsNullOrEmpty(cnamePropertyValue))
-                {
-                    colorProfileConfig.Name = cnamePropertyValue;
-                }
 
                 // Assumes the Color template always defines an fcolor property. Without one,
                 // FirstOrDefault returns null and this throws, which the caller records as an
@@ -1275,9 +1268,8 @@ namespace ZalmeVan.FocusNet.SdCard
         }
 
         /// <summary>
-        /// Renames the folders to "1-key", "2-key" and so on, in list order. The key is only the
-        /// text between the first and second '-', so "3-Dark-Side" becomes "1-Dark" and the rest of
-        /// the name is lost. A name without '-' throws. The renames run one after another, so a
+        /// Renames the folders to "1-key", "2-key" and so on, in list order. The key is the text
+        /// after the first '-', so "3-Dark-Side" becomes "1-Dark-Side". A name without '-' throws. The renames run one after another, so a
         /// target name that is still held by a later folder in the list makes Directory.Move throw
         /// partway through.
         /// </summary>
@@ -1294,7 +1286,7 @@ namespace ZalmeVan.FocusNet.SdCard
             var index = 1;
             fontFolders.ForEach(m =>
             {
-                var key = m.Split('-')[1];
+                var key = m.Split('-', 2)[1];
                 // Folders already at their position keep their name, which avoids a move onto
                 // themselves.
                 if ($"{index}-{key}" != m)
