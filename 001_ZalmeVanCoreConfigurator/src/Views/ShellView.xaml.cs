@@ -40,7 +40,8 @@ namespace ZalmeVan.CoreConfigurator.Views
         private string fwDownloadUrl;
         private IHost _host;
         private static readonly string Tenant = "yourtenant.onmicrosoft.com";
-        private static readonly string AzureAdB2CHostname = "yourtenant.b2clogin.com";
+        // ZALMEVAN_LOGIN (host and port) points sign-in at another host, e.g. the sign-in stand-in.
+        private static readonly string AzureAdB2CHostname = Environment.GetEnvironmentVariable("ZALMEVAN_LOGIN") ?? "yourtenant.b2clogin.com";
         private static readonly string ClientId = "00000000-0000-0000-0000-000000000000";
         private static readonly string RedirectUri = $"http://localhost";
 
