@@ -1269,9 +1269,9 @@ namespace ZalmeVan.FocusNet.SdCard
 
         /// <summary>
         /// Renames the folders to "1-key", "2-key" and so on, in list order. The key is the text
-        /// after the first '-', so "3-Dark-Side" becomes "1-Dark-Side". A name without '-' throws. The renames run one after another, so a
-        /// target name that is still held by a later folder in the list makes Directory.Move throw
-        /// partway through.
+        /// after the first '-', so "3-Dark-Side" becomes "1-Dark-Side". A name without '-' throws.
+        /// The renames run one after another, so a target name that is still held by a later
+        /// folder in the list makes Directory.Move throw partway through.
         /// </summary>
         public bool ReorderFonts(List<string> fontFolders)
         {
