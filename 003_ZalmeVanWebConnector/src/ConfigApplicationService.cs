@@ -14,7 +14,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<string> PingEndpoint(string id)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 var result = await httpClient.PostAsJsonAsync($"{ConnectorConfig.ApiEndpoint}configapplication/{id}", id);

@@ -17,7 +17,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<List<ShareableConfig>> GetConfigs(string accessToken, bool onlyOwn, string search, string configType)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 // A null or empty token sends the request anonymously instead of with an empty
@@ -43,7 +43,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<ShareableConfig> CreateConfig(string accessToken, ShareableConfig shareableConfig)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
@@ -60,7 +60,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<ShareableConfig> UpdateConfig(string accessToken, ShareableConfig shareableConfig)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
@@ -77,7 +77,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<bool> DeleteConfig(string accessToken, int configId)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);

@@ -15,7 +15,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<FatalException> CreateException(FatalException fatalException)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 return await (await httpClient.PostAsJsonAsync($"{ConnectorConfig.ApiEndpoint}exceptions/", fatalException)).Content.ReadAsAsync<FatalException>();

@@ -15,7 +15,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<FirmwareVersion> GetCurrent(string accessToken)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
@@ -35,7 +35,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<List<FirmwareVersion>> GetAll(string accessToken)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);

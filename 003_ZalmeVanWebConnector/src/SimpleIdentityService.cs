@@ -14,7 +14,7 @@ namespace ZalmeVan.WebConnector
         /// </summary>
         public async Task<SimpleIdentity> GetMyIdentity(string accessToken)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
@@ -33,7 +33,7 @@ namespace ZalmeVan.WebConnector
         public async Task<SimpleIdentity> CreateMyIdentity(string accessToken, string email, string visibleName)
         {
             SimpleIdentity identity = new SimpleIdentity() { Created = DateTime.Now, Email = email, VisibleName = visibleName };
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
@@ -54,7 +54,7 @@ namespace ZalmeVan.WebConnector
             // Created is reset to now on every update, so the server receives a new value each
             // time.
             SimpleIdentity identity = new SimpleIdentity() { Created = DateTime.Now, Email = email, VisibleName = visibleName };
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);

@@ -69,9 +69,10 @@ namespace ZalmeVan.CoreConfigurator.Services
 
         /// <summary>
         /// Tries to refresh the stored result from the MSAL token cache without UI; true means
-        /// authResult now holds a current token.
+        /// authResult now holds a current token for the given scopes (the fixed Scopes when none
+        /// are given).
         /// </summary>
-        public async Task<bool> AcquireTokenSilentAsync()
+        public async Task<bool> AcquireTokenSilentAsync(string[] scopes = null)
         {
             // With no network, returns false at once without raising NotAuthenticated.
             if (!NetworkInterface.GetIsNetworkAvailable())
@@ -85,7 +86,7 @@ namespace ZalmeVan.CoreConfigurator.Services
                 var accounts = await clientApp.GetAccountsAsync();
                 // If no cached account matches the sign-in policy a null account is passed, which
                 // MSAL answers with MsalUiRequiredException.
-                authResult = await clientApp.AcquireTokenSilent(Scopes, GetAccountByPolicy(accounts, PolicySignUpSignIn)).ExecuteAsync();
+                authResult = await clientApp.AcquireTokenSilent(scopes ?? Scopes, GetAccountByPolicy(accounts, PolicySignUpSignIn)).ExecuteAsync();
 
                 return true;
             }
@@ -125,18 +126,17 @@ namespace ZalmeVan.CoreConfigurator.Services
         /// </summary>
         public async Task<string> GetAccessTokenAsync(string[] scopes)
         {
-            if (await AcquireTokenSilentAsync())
+            if (await AcquireTokenSilentAsync(scopes))
             {
                 return authResult.AccessToken;
             }
 
-            // Second attempt runs only after a silent failure; it requests the fixed Scopes, not
-            // the scopes argument.
+            // Second attempt runs only after a silent failure, for the same scopes.
             try
             {
                 var clientApp = PublicClientApp;
                 var accounts = await clientApp.GetAccountsAsync();
-                authResult = await clientApp.AcquireTokenSilent(Scopes, GetAccountByPolicy(accounts, PolicySignUpSignIn)).ExecuteAsync();
+                authResult = await clientApp.AcquireTokenSilent(scopes, GetAccountByPolicy(accounts, PolicySignUpSignIn)).ExecuteAsync();
 
                 return authResult.AccessToken;
             }
@@ -186,6 +186,7 @@ namespace ZalmeVan.CoreConfigurator.Services
             try
             {
                 authResult = await (app as PublicClientApplication).AcquireTokenInteractive((IEnumerable<string>)Scopes).ExecuteAsync();
+                LoggedIn?.Invoke(this, EventArgs.Empty);
 
                 return LoginResultType.Success;
             }
@@ -201,6 +202,7 @@ namespace ZalmeVan.CoreConfigurator.Services
                                                     .WithPrompt(Prompt.SelectAccount)
                                                     .WithB2CAuthority(AuthorityResetPassword)
                                                     .ExecuteAsync();
+                        LoggedIn?.Invoke(this, EventArgs.Empty);
 
                         return LoginResultType.Success;
                     }
@@ -221,7 +223,7 @@ namespace ZalmeVan.CoreConfigurator.Services
 
         /// <summary>
         /// Removes cached accounts one at a time and re-reads the list after each removal until
-        /// none remain.
+        /// none remain, then clears the stored result and raises LoggedOut.
         /// </summary>
         public async Task LogoutAsync()
         {
@@ -236,6 +238,8 @@ namespace ZalmeVan.CoreConfigurator.Services
                     await PublicClientApp.RemoveAsync(accounts.FirstOrDefault());
                     accounts = await PublicClientApp.GetAccountsAsync();
                 }
+                authResult = null;
+                LoggedOut?.Invoke(this, EventArgs.Empty);
             }
             catch (MsalException ex)
             {

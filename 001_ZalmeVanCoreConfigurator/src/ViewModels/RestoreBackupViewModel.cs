@@ -258,11 +258,11 @@ namespace ZalmeVan.CoreConfigurator.ViewModels
                         }
                     }
                     );
-                    // The folder is taken from the unsorted directory array, not from
-                    // RestorePoints. Assigning SelectedValue also loads its preview.
-                    if (dirs.Length > 0)
+                    // The newest listed restore point is selected. Assigning SelectedValue also loads
+                    // its preview.
+                    if (RestorePoints.Count > 0)
                     {
-                        SelectedValue = dirs.Last().Name;
+                        SelectedValue = RestorePoints.First().FolderName;
                     }
                 }
             }

@@ -55,7 +55,7 @@ namespace ZalmeVan.CoreConfigurator.Views
         {
             if (!App.AppIsImporting)
             {
-                if (App.SelectedBladeProfile != null && ((SoundFontsViewModel)DataContext).SoundFonts != null && App.SelectedSoundFont != null && ((SoundFontsViewModel)DataContext).SoundFonts.Count >= App.SelectedSoundFont.Index - 1)
+                if (App.SelectedBladeProfile != null && ((SoundFontsViewModel)DataContext).SoundFonts != null && App.SelectedSoundFont != null && ((SoundFontsViewModel)DataContext).SoundFonts.Count > App.SelectedSoundFont.Index)
                 {
                     ((SoundFontsViewModel)DataContext).SoundFonts[App.SelectedSoundFont.Index].BladeProfile = App.SelectedBladeProfile;
                 }
@@ -142,11 +142,14 @@ namespace ZalmeVan.CoreConfigurator.Views
                     App.SelectedConfig = clone;
                     App.SelectedConfigReference = soundFont.CrystalConfig;
 
-                    // Reset only on success. If cloning throws, the flag stays true and blade and
-                    // color selection stays blocked until the next font switch.
                     App.SoundFontIsChanging = false;
                 }
-                catch (Exception) { };
+                catch (Exception)
+                {
+                    // A font without a config that can be cloned still ends the font switch.
+                    App.SoundFontIsChanging = false;
+                    System.Windows.MessageBox.Show("Could not load configuration parameters", "Please read CFX data");
+                };
 
                 ;
             }

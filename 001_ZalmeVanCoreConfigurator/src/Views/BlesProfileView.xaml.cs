@@ -160,6 +160,8 @@ namespace ZalmeVan.CoreConfigurator.Views
 
         private void BladeProfile_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            if (rlbBladeProfiles.SelectedItem == null)
+                return;
             App.SelectedConfig = ((BladeProfile)rlbBladeProfiles.SelectedItem).CrystalConfig;
             _shellViewModel.Navigate("ConfigEditView");
 
@@ -219,7 +221,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                     // The delays give the board time to process each serial command before the
                     // next one; the steps depend on each other and must stay in order.
                     await Task.Delay(500);
-                    _CFX.Commands.SelectBlade(currentNoBladeProfiles + 1);
+                    _CFX.Commands.SelectBlade(currentNoBladeProfiles);
                     await Task.Delay(500);
                     _CFX.ApplyNewBladeProfileDefaults(currentNoBladeProfiles + 1);
                     // Assumes ApplyNewBladeProfileDefaults has already appended the new profile to

@@ -170,7 +170,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                 if (currentNoColorProfiles < 32)
                 {
                     _CFX.Commands.MaxColorProfiles(currentNoColorProfiles + 1);
-                    _CFX.Commands.SelectColor(currentNoColorProfiles + 1);
+                    _CFX.Commands.SelectColor(currentNoColorProfiles);
 
                     _CFX.ApplyNewColorProfileDefaults(currentNoColorProfiles + 1);
                     // Assumes ApplyNewColorProfileDefaults has appended the new profile, so it is

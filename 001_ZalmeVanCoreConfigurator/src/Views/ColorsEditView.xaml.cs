@@ -72,6 +72,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                 }
                 catch (Exception ex)
                 {
+                    settingColors = false;
                     System.Windows.MessageBox.Show("Could not set all colors", "Colors not available");
                 }
                 
@@ -85,10 +86,10 @@ namespace ZalmeVan.CoreConfigurator.Views
         /// </summary>
         private void SetColors()
         {
-            settingColors = true;
             var profile = (ColorProfile)this.DataContext;
             if (profile == null)
                 return;
+            settingColors = true;
             txtcname.Text = profile.Name;
             cpBlade.SelectedColor = FromDrawingColor(profile.Color.RealColor);
             cpBolt.SelectedColor = FromDrawingColor(profile.BColor.RealColor);
@@ -355,14 +356,14 @@ namespace ZalmeVan.CoreConfigurator.Views
 
         /// <summary>
         /// The E, K, T and D colours carry no W channel: only R, G and B are converted and the
-        /// fourth value sent is always 0. When the profile has no colour yet, the values go into a
-        /// new RgbColor instead.
+        /// fourth value sent is always 0. When the profile has no colour yet, a new RgbColor is given
+        /// to the profile and takes the values.
         /// </summary>
         private void cpEcolor_SelectedColorChanging(object sender, ColorChangeEventArgs e)
         {
             RgbColor eColor = ((ColorProfile)this.DataContext).EColor;
             if (eColor == null)
-                eColor = new RgbColor();
+                eColor = ((ColorProfile)this.DataContext).EColor = new RgbColor();
             eColor.R = RgbColor.ConvertToCFXScale(e.Color.R);
             eColor.G = RgbColor.ConvertToCFXScale(e.Color.G);
             eColor.B = RgbColor.ConvertToCFXScale(e.Color.B);
@@ -376,7 +377,7 @@ namespace ZalmeVan.CoreConfigurator.Views
         {
             RgbColor kColor = ((ColorProfile)this.DataContext).KColor;
             if (kColor == null)
-                kColor = new RgbColor();
+                kColor = ((ColorProfile)this.DataContext).KColor = new RgbColor();
             kColor.R = RgbColor.ConvertToCFXScale(e.Color.R);
             kColor.G = RgbColor.ConvertToCFXScale(e.Color.G);
             kColor.B = RgbColor.ConvertToCFXScale(e.Color.B);
@@ -390,7 +391,7 @@ namespace ZalmeVan.CoreConfigurator.Views
         {
             RgbColor tColor = ((ColorProfile)this.DataContext).TColor;
             if (tColor == null)
-                tColor = new RgbColor();
+                tColor = ((ColorProfile)this.DataContext).TColor = new RgbColor();
             tColor.R = RgbColor.ConvertToCFXScale(e.Color.R);
             tColor.G = RgbColor.ConvertToCFXScale(e.Color.G);
             tColor.B = RgbColor.ConvertToCFXScale(e.Color.B);
@@ -404,7 +405,7 @@ namespace ZalmeVan.CoreConfigurator.Views
         {
             RgbColor dColor = ((ColorProfile)this.DataContext).DColor;
             if (dColor == null)
-                dColor = new RgbColor();
+                dColor = ((ColorProfile)this.DataContext).DColor = new RgbColor();
             dColor.R = RgbColor.ConvertToCFXScale(e.Color.R);
             dColor.G = RgbColor.ConvertToCFXScale(e.Color.G);
             dColor.B = RgbColor.ConvertToCFXScale(e.Color.B);

@@ -4,6 +4,7 @@ using ZalmeVan.FocusNet.Models;
 using Prism.Regions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
@@ -60,6 +61,9 @@ namespace ZalmeVan.CoreConfigurator.Views
         /// </summary>
         private  void LoadConfig()
         {
+            // A missing config, or one without properties, leaves the editor as it is.
+            if (_config?.CfxProperties == null)
+                return;
             LoadHeader();
 
             // Bind tree categories and sub categories
@@ -114,7 +118,6 @@ namespace ZalmeVan.CoreConfigurator.Views
 
             // Generate config properties
             _configEditViewModel.ConfigProperties.Clear();
-            // This runs even when CfxProperties is null. In that case AddRange receives null.
             _configEditViewModel.ConfigProperties.AddRange(
                  _config.CfxProperties?
                 .Where(m => m != null)?
@@ -135,7 +138,8 @@ namespace ZalmeVan.CoreConfigurator.Views
         private void LoadHeader()
         {
             // The name editor is shown only for BladeProfileConfig. The header is only set for
-            // FontConfig and for unlisted types, and only when the matching selection exists.
+            // FontConfig, BladeProfileConfig and unlisted types, and only when the matching
+            // selection exists.
             switch (_config.TypeConfig)
             {
                 case "FontConfig":
@@ -145,6 +149,8 @@ namespace ZalmeVan.CoreConfigurator.Views
                     break;
 
                 case "BladeProfileConfig":
+                    if (App.SelectedBladeProfile != null)
+                        Header = "Blade profile: " + App.SelectedBladeProfile.Name;
                     ConfigName.Visibility = Visibility.Visible;
                     break;
 
@@ -543,24 +549,24 @@ namespace ZalmeVan.CoreConfigurator.Views
 
         /// <summary>
         /// The slider sits directly in the grid cell, so one Parent step reaches the row's
-        /// CfxProperty. The device gets the integer part of the slider value while the local copy
-        /// keeps the full double text. For example, 2.57 is sent as "name=2" but stored locally as
-        /// "2.57".
+        /// CfxProperty. The device and the local copy get the same text, with at most two decimals
+        /// after a point. For example, 2.57 is sent as "name=2.57" and stored locally as "2.57".
         /// </summary>
         private async void sliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             Slider slider = (Slider)sender;
             // get the parameter name - there must be a better way
             var parameterName = ((ZalmeVan.FocusNet.Models.CrystalConfig.CfxProperty)((FrameworkElement)((FrameworkElement)sender).Parent).DataContext).Name;
-            var response = await _CFX.Commands.SendCommandAsync($"{parameterName}={(int)slider.Value}");
-            UpdateLocalValue(parameterName, slider.Value.ToString());
+            var value = slider.Value.ToString("0.##", CultureInfo.InvariantCulture);
+            var response = await _CFX.Commands.SendCommandAsync($"{parameterName}={value}");
+            UpdateLocalValue(parameterName, value);
         }
 
         /// <summary>
         /// Handles sliders built by CreateBirangeCell and CreateTrirangeCell. The sender's parent
         /// is the StackPanel and the panel's parent is the grid cell, whose DataContext is the
-        /// CfxProperty. Only the panel's first two sliders are read, so the value sent has the form
-        /// "min,max".
+        /// CfxProperty. Every slider of the panel is read, so the value sent has the form "min,max"
+        /// for a birange and "a,b,c" for a trirange.
         /// </summary>
         private async void biRangeSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -568,14 +574,10 @@ namespace ZalmeVan.CoreConfigurator.Views
             var parameterName = ((ZalmeVan.FocusNet.Models.CrystalConfig.CfxProperty)((FrameworkElement)((FrameworkElement)((FrameworkElement)sender).Parent).Parent).DataContext).Name;
 
             // Slider order comes from the order in which the create methods add children to the
-            // panel. Children[0] is the first value and Children[1] is the second.
-            Slider minSlider = (Slider)(((Panel)((FrameworkElement)sender).Parent).Children[0]);
-            Slider maxSlider = (Slider)(((Panel)((FrameworkElement)sender).Parent).Children[1]);
-
-            // Both values are cast to int, so a decimalbirange pair of 0.25 and 1.75 goes out as
-            // "0,1".
-            var response = await _CFX.Commands.SendCommandAsync($"{parameterName}={ (int)minSlider.Value},{(int)maxSlider.Value}");
-            UpdateLocalValue(parameterName, $"{(int)minSlider.Value},{ (int)maxSlider.Value}");
+            // panel. A decimalbirange pair of 0.25 and 1.75 goes out as "0.25,1.75".
+            var values = string.Join(",", ((Panel)((FrameworkElement)sender).Parent).Children.OfType<Slider>().Select(m => m.Value.ToString("0.##", CultureInfo.InvariantCulture)));
+            var response = await _CFX.Commands.SendCommandAsync($"{parameterName}={values}");
+            UpdateLocalValue(parameterName, values);
 
         }
 
@@ -672,7 +674,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                     App.CFX.Commands.SaveFontConfig();
                     try
                     {
-                        if (App.SoundFonts.Count >= App.SelectedSoundFont.Index)
+                        if (App.SoundFonts.Count > App.SelectedSoundFont.Index)
                         {
                             App.SoundFonts[App.SelectedSoundFont.Index].CrystalConfig = App.SelectedConfig;
                         }

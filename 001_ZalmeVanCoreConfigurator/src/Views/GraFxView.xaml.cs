@@ -408,13 +408,13 @@ namespace ZalmeVan.CoreConfigurator.Views
                 {
                     (((GraFxView)this).DataContext as GraFxViewModel).ErrorMsg = "No errors";
 
-                    // Ellipse pxl i is shown only while i is below the image width. For a width of
-                    // 60, pxl1 to pxl59 are visible and the rest are hidden.
+                    // Ellipse pxl i shows entry i - 1, so it is shown while i is at most the image
+                    // width. For a width of 60, pxl1 to pxl60 are visible and the rest are hidden.
                     for (int i = 1; i < 171; i++)
                     {
                         var ell = (Ellipse)this.FindName($"pxl{i}");
 
-                        if (i < maxWidth)
+                        if (i <= maxWidth)
                         {
                             ell.Visibility = Visibility.Visible;
                         }
@@ -458,7 +458,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                         stageName = "lockup";
                     }
 
-                    (((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage = App.SelectedGraFxConfig.Stages?.Where(m => m.Name.ToLower().Contains(stageName))?.FirstOrDefault();
+                    (((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage = App.SelectedGraFxConfig.Stages?.Where(m => stageName != "" && m.Name.ToLower().Contains(stageName))?.FirstOrDefault();
 
                     // The stage's Delay is used as the tick period in milliseconds, and a Delay of
                     // 0 falls back to 25 ms. If no stage matches, the speed is left unchanged and

@@ -775,8 +775,10 @@ namespace ZalmeVan.CoreConfigurator.Views
             lblStatus.Content = "";
             // Only one library list may hold a selection, because btnSaveOnline_Click decides
             // between updating a blade profile, updating a color profile or creating a new one by
-            // checking which list has a selected item.
-            rlbShareBladeConfigs.SelectedItems.Clear();
+            // checking which list has a selected item. Only a new selection clears the other list,
+            // so the other list's handler, raised by that clearing, leaves this one alone.
+            if (e.AddedItems.Count > 0)
+                rlbShareBladeConfigs.SelectedItems.Clear();
             if (rtcConfigSourceTabs.SelectedIndex == 1)
             {
                 if (rlbShareColorConfigs.SelectedItem != null)
@@ -815,7 +817,8 @@ namespace ZalmeVan.CoreConfigurator.Views
         private void rlbShareBladeConfigs_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             lblStatus.Content = "";
-            rlbShareColorConfigs.SelectedItems.Clear();
+            if (e.AddedItems.Count > 0)
+                rlbShareColorConfigs.SelectedItems.Clear();
             if (rtcConfigSourceTabs.SelectedIndex == 0)
             {
                 if (rlbShareBladeConfigs.SelectedItem != null)
@@ -924,9 +927,13 @@ namespace ZalmeVan.CoreConfigurator.Views
                     //Create
 
                     createdShareableConfig = await _configsService.CreateConfig(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes), shareableConfig);
-                    // If CreateConfig returns null, reading createdShareableConfig.Id throws. Only
-                    // blade and color types reselect the new item; a profile of any other type is
-                    // created but no list is refreshed.
+                    // Only blade and color types reselect the new item; a profile of any other type
+                    // is created but no list is refreshed.
+                    if (createdShareableConfig == null)
+                    {
+                        lblStatus.Content = "Online configuration has not been created!";
+                        return;
+                    }
                     lblStatus.Content = string.Format("New online configuration with ID {0} has been created", createdShareableConfig.Id);
                     
                     switch(typeConfig)
@@ -999,9 +1006,9 @@ namespace ZalmeVan.CoreConfigurator.Views
             {
                 if (MessageBox.Show("Are you sure you want to delete this shared blade profile?", "Profile deletion", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    var configId = ((ShareableConfigViewModel)rlbShareBladeConfigs.SelectedItem).Id;
-                    // The Delete button sits inside the list item template, but the Id comes from
-                    // the selected item, not from the row whose button was clicked.
+                    // The Delete button sits inside the list item template, so the Id comes from the
+                    // row whose button was clicked.
+                    var configId = ((ShareableConfigViewModel)((FrameworkElement)sender).DataContext).Id;
                     var deleted = await _configsService.DeleteConfig(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes), configId);
                     if (deleted)
                     {

@@ -153,15 +153,15 @@ namespace ZalmeVan.CoreConfigurator.Views
                 try
                 {
                     // When the exception message carries this code, the interactive flow is run
-                    // again against the password reset authority with account selection. The
-                    // result of that second call is not used to update the sign-in state, so the
-                    // user stays shown as signed out.
+                    // again against the password reset authority with account selection. Its
+                    // result signs the user in as the first call would have.
                     if (ex.Message.Contains("AADB2C90118"))
                     {
                         result = await ((PublicClientApplication)app).AcquireTokenInteractive(App.Scopes)
                             .WithPrompt(Prompt.SelectAccount)
                             .WithB2CAuthority(AuthorityResetPassword)
                             .ExecuteAsync();
+                        UpdateSignInState(true, await DisplayUserInfo(result));
                     }
                 }
                 catch (Exception)
@@ -171,6 +171,7 @@ namespace ZalmeVan.CoreConfigurator.Views
             }
             catch (Exception)
             {
+                MessageBox.Show("Signing in failed. Please try again.", "Sign-in failed");
             }
         }
 
@@ -249,11 +250,10 @@ namespace ZalmeVan.CoreConfigurator.Views
             var token = await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes);
             var simpleIdentity = await _simpleIdentityService.GetMyIdentity(token);
             // A missing identity is created and one with an empty VisibleName is updated, both
-            // using the first "emails" claim. If the token has no such claim, FirstOrDefault
-            // returns null and reading Value throws.
+            // using the first "emails" claim. If the token has no such claim, the email is null.
             if(simpleIdentity==null || simpleIdentity.VisibleName == "")
             {
-                var email = claims.Where(m => m.Type == "emails").FirstOrDefault().Value;
+                var email = claims.Where(m => m.Type == "emails").FirstOrDefault()?.Value;
                 
                 if(simpleIdentity==null)
                     return  await _simpleIdentityService.CreateMyIdentity(token, email, email);
@@ -508,13 +508,18 @@ namespace ZalmeVan.CoreConfigurator.Views
             }
             catch (ConnectionAttemptFailedError)
             {
-                MessageBox.Show("Could not connect to lightsaber. Please reset the CFX and try again", "Please update the .Net Framework");
+                // Handed on to InitializeImport, which offers to try again.
+                throw;
             }
             catch (Exception exc)
             {
                 if (exc.Message.Contains("Please, update the .NET Framework."))
                 {
                     MessageBox.Show("Please install the .NET Desktop Runtime 5.x.xx", "Please update the .Net Framework");
+                }
+                else
+                {
+                    MessageBoxService.ReadSaberFailed(App.CFX.CurrentImportActivity);
                 }
             }
         }

@@ -97,7 +97,11 @@ namespace ZalmeVan.CoreConfigurator.Views
         }
         private void Completed(object sender, AsyncCompletedEventArgs e)
         {
-
+            if (e.Cancelled || e.Error != null)
+            {
+                MessageBox.Show("Downloading the firmware file failed", "Downloading firmware failed");
+                return;
+            }
             this.Dispatcher.Invoke(() =>
             {
                 lblDoneDownload.Visibility = Visibility.Visible;
@@ -230,6 +234,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                 }
                 ConnectionAttempts++;
             }
+            ConnectionAttempts = 0;
         }
 
         private void RadWindow_Closed(object sender, WindowClosedEventArgs e)
@@ -278,14 +283,16 @@ namespace ZalmeVan.CoreConfigurator.Views
                 if (CompareFirmwareVersion == true)
                 {
                     var currentFwVersion = await _firmwareVersionsService.GetCurrent(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes));
+                    // The update has worked when the board now reports the current version.
+                    var updated = currentFwVersion != null && currentFwVersion.VersionName == App.CfxVersion;
 
                     this.Dispatcher.Invoke(() =>
                     {
                         lblDoneCheckSuccess.Visibility = Visibility.Visible;
-                        lblDoneCheckSuccess.Foreground = Brushes.Green;
-                        this.lblDoneCheckSuccess.Content = "Done";
-                        this.lblAllDone.Visibility = Visibility.Visible;
-                        this.btnSave.Visibility = Visibility.Hidden;
+                        lblDoneCheckSuccess.Foreground = updated ? Brushes.Green : Brushes.Red;
+                        this.lblDoneCheckSuccess.Content = updated ? "Done" : "Failed";
+                        this.lblAllDone.Visibility = updated ? Visibility.Visible : Visibility.Hidden;
+                        this.btnSave.Visibility = updated ? Visibility.Hidden : Visibility.Visible;
                     });
                 }
             }

@@ -63,10 +63,10 @@ namespace ZalmeVan.CoreConfigurator.Views
 
         private async void GetFwVersion()
         {
-            var firmwareVersions = await _firmwareVersionsService.GetAll(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes));
-            lvFirmwareVersion.ItemsSource = firmwareVersions;
             try
             {
+                var firmwareVersions = await _firmwareVersionsService.GetAll(await _azureADB2CIdentityService.GetAccessTokenAsync(App.Scopes));
+                lvFirmwareVersion.ItemsSource = firmwareVersions;
                 ChangeLog.Text = firmwareVersions.First()?.Changelog;
             }
             catch (Exception)
@@ -145,6 +145,9 @@ namespace ZalmeVan.CoreConfigurator.Views
             }
             catch (Exception ex)
             {
+                FirmwareUpgradeActive = false;
+                ResetStep = "Step 0";
+                _ = AddUpdateConsole("Firmware package download failed. The firmware has not been placed on the SD-card.");
                 if (ex.Message.Contains("The process cannot access the file"))
                 {
                     MessageBox.Show("Could not delete previous downloaded firmware file", "Could not delete file");
@@ -275,7 +278,7 @@ namespace ZalmeVan.CoreConfigurator.Views
                 }
                 ConnectionAttempts++;
             }
-            
+            ConnectionAttempts = 0;
         }
 
         private void InstallationProgress_LayoutUpdated(object sender, EventArgs e)
