@@ -131,12 +131,13 @@ namespace ZalmeVan.CoreConfigurator.Services
                 return authResult.AccessToken;
             }
 
-            // Second attempt runs only after a silent failure, for the same scopes.
+            // Second attempt runs only after a silent failure, for the same scopes (the fixed Scopes
+            // when none are given).
             try
             {
                 var clientApp = PublicClientApp;
                 var accounts = await clientApp.GetAccountsAsync();
-                authResult = await clientApp.AcquireTokenSilent(scopes, GetAccountByPolicy(accounts, PolicySignUpSignIn)).ExecuteAsync();
+                authResult = await clientApp.AcquireTokenSilent(scopes ?? Scopes, GetAccountByPolicy(accounts, PolicySignUpSignIn)).ExecuteAsync();
 
                 return authResult.AccessToken;
             }
