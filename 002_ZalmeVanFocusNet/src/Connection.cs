@@ -127,6 +127,7 @@ namespace ZalmeVan.FocusNet
                 // IsOpen. It raises both ConnectionMade and BootLoaderConnectionMade.
                 if (Response == "echo" || Response.Contains("[BOOTLOADER]"))
                 {
+                    SaberPort?.Dispose();
                     SaberPort = sendPort;
                     LastUsedPortName = portName;
                     ConnectionMade?.Invoke(this,new ConnectionMadeEventArgs()
@@ -164,7 +165,7 @@ namespace ZalmeVan.FocusNet
 
             finally
             {
-                if (SaberPort == null)
+                if (SaberPort != sendPort)
                 {
                     sendPort.Dispose();
                 }

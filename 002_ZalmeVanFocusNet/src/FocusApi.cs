@@ -66,8 +66,8 @@ namespace ZalmeVan.FocusNet
         }
 
         /// <summary>
-        /// Stores the backup root, and ReadSaberData applies it once and then clears it. The same
-        /// applies to the two restore methods below.
+        /// Stores the backup root, and ReadSaberData applies it once and then clears it; a read that
+        /// returns Failed clears it too. The same applies to the two restore methods below.
         /// </summary>
         public async Task<ReadSaberStatus> RestoreColorProfiles(string selectedValue)
         {
@@ -118,6 +118,7 @@ namespace ZalmeVan.FocusNet
 
             if (CfxId == null)
             {
+                _restoreColorProfilesRoot = _restoreMainConfigRoot = _restoreFontConfigRoot = "";
                 return ReadSaberStatus.Failed;
             }
 
@@ -193,6 +194,7 @@ namespace ZalmeVan.FocusNet
             }
             catch (Exception)
             {
+                _restoreColorProfilesRoot = _restoreMainConfigRoot = _restoreFontConfigRoot = "";
                 return ReadSaberStatus.Failed;
             }
 

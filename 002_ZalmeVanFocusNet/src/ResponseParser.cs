@@ -88,7 +88,7 @@ namespace ZalmeVan.FocusNet
                     }
                     catch (Exception)
                     {
-                        ConfigErrorReceived.Invoke(this, new ConfigErrorReceivedEventArgs
+                        ConfigErrorReceived?.Invoke(this, new ConfigErrorReceivedEventArgs
                         {
                             Data = saberResponse
                         });

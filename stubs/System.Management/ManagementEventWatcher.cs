@@ -45,6 +45,8 @@ namespace System.Management
         // WMI keeps a started watcher alive; the file-system watcher is held here for the same reason.
         private static readonly List<FileSystemWatcher> Started = new List<FileSystemWatcher>();
 
+        private FileSystemWatcher _watcher;
+
         public event EventArrivedEventHandler EventArrived;
 
         public WqlEventQuery Query { get; set; }
@@ -85,10 +87,25 @@ namespace System.Management
             }
 
             watcher.EnableRaisingEvents = true;
+            _watcher = watcher;
             lock (Started)
             {
                 Started.Add(watcher);
             }
+        }
+
+        public void Stop()
+        {
+            if (_watcher == null)
+            {
+                return;
+            }
+            _watcher.Dispose();
+            lock (Started)
+            {
+                Started.Remove(_watcher);
+            }
+            _watcher = null;
         }
     }
 }

@@ -54,6 +54,14 @@ namespace ZalmeVan.Tests
         }
 
         [Fact]
+        public void RealColor_SetOnThe255Scale_IsStoredOnTheLedScale()
+        {
+            var color = new RgbColor { RealColor = System.Drawing.Color.FromArgb(0, 255, 128, 0) };
+
+            Assert.Equal((1023, 514, 0, 0), (color.R, color.G, color.B, color.W));
+        }
+
+        [Fact]
         public void Template_FilledFromRawText_KnownFallbackAndUnknownKeys()
         {
             var blade = new CrystalConfig { CfxProperties = new List<CfxProperty> { new CfxProperty { Name = "pname" } } };

@@ -107,7 +107,11 @@ namespace ZalmeVan.Tests
 
             File.Delete(card.Path("colors.txt"));
             Directory.CreateDirectory(card.Path("4-Gap"));
+            card.Write("prefs.txt", "[font=0]\ncolor=0\nprofile=0\n");
             Assert.Equal(ReadSaberStatus.Ok, await card.Import());
+
+            // A prefs.txt that starts with its first block is read too.
+            Assert.Equal(("1-Ronin", "0-Blue Blade"), (fonts[2].Name, fonts[2].BladeProfile?.Name));
 
             Assert.Equal(new[] { id, id }, ids);
             Assert.True(sd.NumberingError);

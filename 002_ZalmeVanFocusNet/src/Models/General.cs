@@ -62,7 +62,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _debug;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _debug = value;
             }
         }
@@ -104,7 +104,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _menugest;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _menugest = value;
             }
         }
@@ -135,7 +135,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _muteoff;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _muteoff = value;
             }
         }
@@ -169,7 +169,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _qkignite;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _qkignite = value;
             }
         }
@@ -190,7 +190,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _valsnd;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _valsnd = value;
             }
         }
@@ -210,7 +210,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _offp;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _offp = value;
             }
         }
@@ -231,7 +231,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _onp;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _onp = value;
             }
         }
@@ -350,7 +350,7 @@ namespace ZalmeVan.FocusNet.Models
             get => _omnisabers;
             set
             {
-                ValidateBooleanIntValue(value);
+                value = ValidateBooleanIntValue(value);
                 _omnisabers = value;
             }
         }

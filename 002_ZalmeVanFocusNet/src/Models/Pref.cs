@@ -1,8 +1,7 @@
 namespace ZalmeVan.FocusNet.Models
 {
     /// <summary>
-    /// Filled by GetPrefs; SoundFontIndex and ColorProfileIndex stay 0 when their line is absent
-    /// from a block.
+    /// Filled by GetPrefs; each index stays 0 when its line is absent from a block.
     /// </summary>
     public class Pref
     {

@@ -5,7 +5,7 @@ namespace ZalmeVan.FocusNet.Models
 {
     /// <summary>
     /// Channels are kept on the 0..1023 LED scale; RealColor and HtmlColor scale them to 0..255
-    /// only when read.
+    /// when read, and setting RealColor scales its 0..255 channels back up.
     /// </summary>
     public class RgbColor : INotifyPropertyChanged
     {
@@ -100,10 +100,10 @@ namespace ZalmeVan.FocusNet.Models
             }
             set
             {
-                R = value.R;
-                G = value.G;
-                B = value.B;
-                W = value.A;
+                R = ConvertToCFXScale(value.R);
+                G = ConvertToCFXScale(value.G);
+                B = ConvertToCFXScale(value.B);
+                W = ConvertToCFXScale(value.A);
             }
         }
 

@@ -65,7 +65,7 @@ namespace ZalmeVan.FocusNet.Parsers
             var prefs = new List<Pref>();
 
             var prefIndex = data.IndexOf('[');
-            if (prefIndex > 0)
+            if (prefIndex >= 0)
             {
 
                 var prefs_profiles_lines = data.Substring(prefIndex)
@@ -79,12 +79,13 @@ namespace ZalmeVan.FocusNet.Parsers
                     {
 
                         string pf = "";
-                        // Font and color lines may come in any order, but each block has to reach
-                        // a "profile=" line, which ends the block; a trailing ']' is stripped, so
-                        // "profile=2]" gives 2.
+                        // Font and color lines may come in any order; a "profile=" line, or the
+                        // block's end, ends the block. A trailing ']' is stripped, so "profile=2]"
+                        // gives 2.
                         do
                         {
                             pf = profile_line_reader.ReadLine();
+                            if (pf == null) break;
                             if (pf.StartsWith("font="))
                                 pref.SoundFontIndex = int.Parse(pf.Replace("font=", "").Replace("]", ""));
                             if (pf.StartsWith("color="))
@@ -93,7 +94,7 @@ namespace ZalmeVan.FocusNet.Parsers
                             }
                         } while (!pf.StartsWith("profile="));
 
-                        pref.BladeProfileIndex = int.Parse(pf.Replace("profile=", "").Replace("]", ""));
+                        if (pf != null) pref.BladeProfileIndex = int.Parse(pf.Replace("profile=", "").Replace("]", ""));
 
 
                         prefs.Add(pref);

@@ -36,6 +36,7 @@ namespace ZalmeVan.FocusNet.SdCard
         public bool colorConfigPresent = true;
         private bool driveAddedIsSubScribed;
         private bool driveRemoveIsSubScribed;
+        private ManagementEventWatcher removeWatcher;
 
         public string FirmwareVersion { get; set; }
 
@@ -160,6 +161,8 @@ namespace ZalmeVan.FocusNet.SdCard
 
         internal void DoHealthCheck()
         {
+            fontDirsMissingConfig.Clear();
+            fontDirsMissingLed.Clear();
             var dirs = new Dictionary<int, DirectoryInfo>();
             Directory.GetDirectories(saberDrive, "*", SearchOption.TopDirectoryOnly).ToList().
                 ForEach(m =>
@@ -980,9 +983,9 @@ namespace ZalmeVan.FocusNet.SdCard
 
                 try
                 {
-                    // The per-folder try means one bad folder, for example a missing template that
-                    // leaves fallbackConfig null, is logged and skipped, and the rest are still
-                    // read.
+                    // The per-folder try means one bad folder is logged and skipped, and the rest
+                    // are still read. A missing template already throws at FallBackConfigs above,
+                    // which ends the whole read.
                     if (dir.Key > compareVersion)
                     {
                         var rawConfig = readRawFontConfig(dir.Value);
@@ -1231,12 +1234,13 @@ namespace ZalmeVan.FocusNet.SdCard
 
         public void SetupMassStorageDriveDetection(EventArrivedEventHandler DriveDetectedHandler = null)
         {
+            // The watcher that got the handler keeps running, so later calls start no other.
+            if (driveAddedIsSubScribed) return;
             var insertWatcher = new ManagementEventWatcher();
             // EventType 2 is a volume arrival. The removal query below uses 3, a volume removal.
             var insertQuery = new WqlEventQuery("SELECT * FROM Win32_VolumeChangeEvent WHERE EventType = 2");
 
-            // The flag allows one subscription per service. Later calls still create and start a
-            // new watcher, but that watcher has no handler attached.
+            // The flag allows one subscription per service.
             if (DriveDetectedHandler != null && !driveAddedIsSubScribed)
             {
                 insertWatcher.EventArrived += DriveDetectedHandler;
@@ -1252,11 +1256,14 @@ namespace ZalmeVan.FocusNet.SdCard
             // The drive name is embedded in a WQL string literal, so backslashes and single quotes
             // are escaped. Example: "E:\" becomes "E:\\".
             var escapedDriveName = (driveName ?? "").Replace("\\", "\\\\").Replace("'", "\\'");
-            ManagementEventWatcher removeWatcher = new ManagementEventWatcher();
+            // Only the current drive is watched: the watcher for an earlier drive is stopped, and the
+            // new one gets the handler, so a removal after a reconnect under another drive letter is
+            // still reported.
+            removeWatcher?.Stop();
+            driveRemoveIsSubScribed = false;
+            removeWatcher = new ManagementEventWatcher();
             WqlEventQuery removeQuery = new WqlEventQuery("SELECT * FROM Win32_VolumeChangeEvent WHERE EventType = 3 AND DriveName = '" + escapedDriveName + "'");
 
-            // Only the first removal watcher gets the handler. After a reconnect, the watcher for
-            // the new drive letter starts without one, so a later removal is not reported.
             if (DriveRemovedHandler != null && !driveRemoveIsSubScribed)
             {
                 removeWatcher.EventArrived += DriveRemovedHandler;
