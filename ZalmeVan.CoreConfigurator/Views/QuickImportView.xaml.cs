@@ -20,7 +20,7 @@ using static ZalmeVan.CoreConfigurator.ViewModels.QuickImportViewModel;
 namespace ZalmeVan.CoreConfigurator.Views
 {
     /// <summary>
-    /// Interaction logic for QuickImport.xaml
+    /// Interaction logic for QuickImportView.xaml
     /// </summary>
     public partial class QuickImportView : RadDocumentPane, IPaneModel
     {

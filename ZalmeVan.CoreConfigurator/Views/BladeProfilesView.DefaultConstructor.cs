@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ZalmeVan.CoreConfigurator.Views
+{
+    /// <summary>
+    /// Interaction logic for BladeProfilesView.xaml
+    /// </summary>
+    public partial class BladeProfilesView
+    {
+        /// <summary>
+        /// Loads the markup for this view; named elements in the XAML are not usable before this
+        /// call returns.
+        /// </summary>
+        public BladeProfilesView()
+        {
+            InitializeComponent();
+        }
+    }
+}
