@@ -186,7 +186,7 @@ namespace ZalmeVan.CoreConfigurator.Services
 
             try
             {
-                authResult = await (app as PublicClientApplication).AcquireTokenInteractive((IEnumerable<string>)Scopes).ExecuteAsync();
+                authResult = await (app as PublicClientApplication).AcquireTokenInteractive(Scopes).ExecuteAsync();
                 LoggedIn?.Invoke(this, EventArgs.Empty);
 
                 return LoginResultType.Success;
