@@ -25,7 +25,7 @@ namespace ZalmeVan.CoreConfigurator.Views
         /// Fires on a thread-pool thread, not the UI thread, so every tick marshals its work
         /// through the Dispatcher before it touches the view model.
         /// </summary>
-        private System.Timers.Timer Timertimer;
+        private System.Timers.Timer timer;
 
         ZalmeVan.FocusNet.FocusApi _CFX;
         /// <summary>
@@ -56,9 +56,9 @@ namespace ZalmeVan.CoreConfigurator.Views
 
             // A 25 ms period is the default tick. The same value is used when the selected stage
             // has a Delay of 0.
-            Timertimer = new System.Timers.Timer { Interval = 25 };
+            timer = new System.Timers.Timer { Interval = 25 };
 
-            Timertimer.Elapsed += TimerElapsed;
+            timer.Elapsed += TimerElapsed;
 
             App.CfxSaberDataRead += SaberDataRead;
             App.GraFxConfigChanged += GraFxConfigChanged;
@@ -402,7 +402,7 @@ namespace ZalmeVan.CoreConfigurator.Views
 
                 // The timer starts before the interval is set below, so the first ticks may use
                 // the previous stage's speed.
-                Timertimer.Start();
+                timer.Start();
 
                 this.Dispatcher.Invoke(() =>
                 {
@@ -465,9 +465,9 @@ namespace ZalmeVan.CoreConfigurator.Views
                     // an error message is shown.
                     if ((((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage != null)
                         if ((((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage.Delay == 0)
-                            Timertimer.Interval = 25;
+                            timer.Interval = 25;
                         else
-                            Timertimer.Interval = (((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage.Delay;
+                            timer.Interval = (((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage.Delay;
                     else
                         (((GraFxView)this).DataContext as GraFxViewModel).ErrorMsg = "Stage-configuration not found in GraFx/Pixies configuration file!";
                 });
@@ -479,12 +479,12 @@ namespace ZalmeVan.CoreConfigurator.Views
         /// </summary>
         private void PlayClick(object sender, RoutedEventArgs e)
         {
-            Timertimer.Start();
+            timer.Start();
         }
 
         private void StopClick(object sender, RoutedEventArgs e)
         {
-            Timertimer.Stop();
+            timer.Stop();
             // Stop rewinds to the last line, so the next Play starts a fresh pass.
             lineIndex = maxLines - 1;
         }
