@@ -406,7 +406,7 @@ namespace ZalmeVan.CoreConfigurator.Views
 
                 this.Dispatcher.Invoke(() =>
                 {
-                    (((GraFxView)this).DataContext as GraFxViewModel).ErrorMsg = "No errors";
+                    (this.DataContext as GraFxViewModel).ErrorMsg = "No errors";
 
                     // Ellipse pxl i shows entry i - 1, so it is shown while i is at most the image
                     // width. For a width of 60, pxl1 to pxl60 are visible and the rest are hidden.
@@ -458,18 +458,18 @@ namespace ZalmeVan.CoreConfigurator.Views
                         stageName = "lockup";
                     }
 
-                    (((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage = App.SelectedGraFxConfig.Stages?.Where(m => stageName != "" && m.Name.ToLower().Contains(stageName))?.FirstOrDefault();
+                    (this.DataContext as GraFxViewModel).SelectedGraFxStage = App.SelectedGraFxConfig.Stages?.Where(m => stageName != "" && m.Name.ToLower().Contains(stageName))?.FirstOrDefault();
 
                     // The stage's Delay is used as the tick period in milliseconds, and a Delay of
                     // 0 falls back to 25 ms. If no stage matches, the speed is left unchanged and
                     // an error message is shown.
-                    if ((((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage != null)
-                        if ((((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage.Delay == 0)
+                    if ((this.DataContext as GraFxViewModel).SelectedGraFxStage != null)
+                        if ((this.DataContext as GraFxViewModel).SelectedGraFxStage.Delay == 0)
                             timer.Interval = 25;
                         else
-                            timer.Interval = (((GraFxView)this).DataContext as GraFxViewModel).SelectedGraFxStage.Delay;
+                            timer.Interval = (this.DataContext as GraFxViewModel).SelectedGraFxStage.Delay;
                     else
-                        (((GraFxView)this).DataContext as GraFxViewModel).ErrorMsg = "Stage-configuration not found in GraFx/Pixies configuration file!";
+                        (this.DataContext as GraFxViewModel).ErrorMsg = "Stage-configuration not found in GraFx/Pixies configuration file!";
                 });
             }
         }
