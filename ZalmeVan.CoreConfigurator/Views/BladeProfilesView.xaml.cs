@@ -251,7 +251,7 @@ namespace ZalmeVan.CoreConfigurator.Views
             }
 
 
-            App.RestoreBackupView.Owner = (System.Windows.Controls.ContentControl)Application.Current.MainWindow;
+            App.RestoreBackupView.Owner = Application.Current.MainWindow;
             // Blade profiles live in the main configuration, so restore uses the Main type.
             App.RestoreBackupView.TypeRestore = RestoreBackupView.RestoreType.Main;
             App.RestoreBackupView.ShowDialog();

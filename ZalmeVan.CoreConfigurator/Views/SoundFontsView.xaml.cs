@@ -196,7 +196,7 @@ namespace ZalmeVan.CoreConfigurator.Views
             }
 
 
-            App.RestoreBackupView.Owner = (System.Windows.Controls.ContentControl)Application.Current.MainWindow;
+            App.RestoreBackupView.Owner = Application.Current.MainWindow;
             App.RestoreBackupView.TypeRestore = RestoreBackupView.RestoreType.Font;
             App.RestoreBackupView.ShowDialog();
         }
