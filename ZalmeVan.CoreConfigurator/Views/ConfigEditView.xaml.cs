@@ -692,7 +692,7 @@ namespace ZalmeVan.CoreConfigurator.Views
 
         }
 
-        private void txtcname_KeyDown(object sender, KeyEventArgs e)
+        private void txtpname_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Enter)
             {
