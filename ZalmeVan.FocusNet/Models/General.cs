@@ -327,19 +327,19 @@ namespace ZalmeVan.FocusNet.Models
             {
                 // Accepted only as exactly two integers separated by a single space, e.g. "10 20";
                 // any other form throws ArgumentException.
-                var valid = false;
+                var invalid = false;
                 if (!value.Contains(" "))
-                    valid = true;
+                    invalid = true;
                 else if (value.Split(' ').Length != 2)
-                    valid = true;
+                    invalid = true;
                 else
                 {
                     int x;
                     if (!int.TryParse(value.Split(' ')[0].ToString(), out x) || !int.TryParse(value.Split(' ')[1].ToString(), out x))
-                        valid = true;
+                        invalid = true;
                 }
 
-                if (valid)
+                if (invalid)
                     throw new ArgumentException("Value must consist of 2 integer values separated by a komma");
 
                 _plilh = value;
