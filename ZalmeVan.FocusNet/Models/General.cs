@@ -335,7 +335,7 @@ namespace ZalmeVan.FocusNet.Models
                 else
                 {
                     int x;
-                    if (!int.TryParse(value.Split(' ')[0].ToString(), out x) || !int.TryParse(value.Split(' ')[1].ToString(), out x))
+                    if (!int.TryParse(value.Split(' ')[0], out x) || !int.TryParse(value.Split(' ')[1], out x))
                         invalid = true;
                 }
 
