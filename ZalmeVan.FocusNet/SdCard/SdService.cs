@@ -170,7 +170,7 @@ namespace ZalmeVan.FocusNet.SdCard
                     var dirInfo = new DirectoryInfo(m);
                     // Only the text before the first '-' is the number. "12-Grey" gives 12, while
                     // a folder named "tracks" gives -2 and is skipped by the check below.
-                    var index = IsInteger(dirInfo.Name.Split('-')[0]);
+                    var index = ParseFolderNumber(dirInfo.Name.Split('-')[0]);
                     // The test is "> -2" rather than ">= 0", so any parsed number including 0 and
                     // negatives is kept. Two folders with the same leading number make
                     // Dictionary.Add throw, which aborts the whole check.
@@ -802,7 +802,7 @@ namespace ZalmeVan.FocusNet.SdCard
                 graFxDirs.ForEach(m =>
                 {
                     var dirInfo = new DirectoryInfo(m);
-                    var index = IsInteger(dirInfo.Name.Split('-')[0]);
+                    var index = ParseFolderNumber(dirInfo.Name.Split('-')[0]);
                     // Graphics folders must start with a number of 0 or more. Duplicate numbers
                     // make Dictionary.Add throw. Index is the 1-based order after sorting, not the
                     // folder number.
@@ -950,7 +950,7 @@ namespace ZalmeVan.FocusNet.SdCard
             allDirs.ForEach(m =>
             {
                 var dirInfo = new DirectoryInfo(m);
-                var index = IsInteger(dirInfo.Name.Split('-')[0]);
+                var index = ParseFolderNumber(dirInfo.Name.Split('-')[0]);
                 if (index > -2)
                 {
                     dirs.Add(index, dirInfo);
@@ -1192,11 +1192,11 @@ namespace ZalmeVan.FocusNet.SdCard
         /// from a folder literally numbered -1 or 0. Example: "3-Vader" gives 3, "extra" gives -2,
         /// "-1-x" splits to an empty first part and also gives -2.
         /// </summary>
-        private int IsInteger(string partOfFolderName)
+        private int ParseFolderNumber(string partOfFolderName)
         {
-            if (int.TryParse(partOfFolderName, out var profile))
+            if (int.TryParse(partOfFolderName, out var number))
             {
-                return profile;
+                return number;
             }
             return -2;
         }
