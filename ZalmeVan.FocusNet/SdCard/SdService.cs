@@ -152,9 +152,9 @@ namespace ZalmeVan.FocusNet.SdCard
         private List<CrystalConfig> AnalyseSpecialConfig(string uploadedConfigText, string rootToFirmwareConfigs)
         {
             var returnValue = new List<CrystalConfig>();
-            var fontConfig = TryReadConfigConfigForFirmwareVersion("Special", rootToFirmwareConfigs);
-            fontConfig.RawConfig = uploadedConfigText;
-            returnValue.Add(fontConfig);
+            var specialConfig = TryReadConfigConfigForFirmwareVersion("Special", rootToFirmwareConfigs);
+            specialConfig.RawConfig = uploadedConfigText;
+            returnValue.Add(specialConfig);
 
             return returnValue;
         }
@@ -654,16 +654,16 @@ namespace ZalmeVan.FocusNet.SdCard
 
         internal object ReadColorProfiles()
         {
-            var rawBlades = readConfigToString("colors.txt");
-            WriteBackupFile("", "colors.txt", rawBlades);
-            CreateColorProfilesFromConfigString(rawBlades);
+            var rawColors = readConfigToString("colors.txt");
+            WriteBackupFile("", "colors.txt", rawColors);
+            CreateColorProfilesFromConfigString(rawColors);
             return ColorProfiles;
         }
 
-        public List<ColorProfile> CreateColorProfilesFromConfigString(string mainConfig)
+        public List<ColorProfile> CreateColorProfilesFromConfigString(string colorConfig)
         {
             var returnValue = new List<ColorProfile>();
-            var rawColorProfiles = mainConfig.Split('[');
+            var rawColorProfiles = colorConfig.Split('[');
 
             for (var i = 1; i < rawColorProfiles.Length; i++)
             {
@@ -814,14 +814,14 @@ namespace ZalmeVan.FocusNet.SdCard
                 var i = 1;
                 foreach (var dir in dirs.OrderBy(m => m.Key).ToList())
                 {
-                    var oDir = new GraFxConfig
+                    var graFxConfig = new GraFxConfig
                     {
                         BitmapImages = new List<GraFxBitmap>(),
                         Index = i,
                         Name = dir.Value.Name
                     };
-                    oDir.GraFxRawConfig = ReadGraFxConfigToString(dir.Value);
-                    oDir.Stages = ReadGraFxStages(cleanAllComments(oDir.GraFxRawConfig));
+                    graFxConfig.GraFxRawConfig = ReadGraFxConfigToString(dir.Value);
+                    graFxConfig.Stages = ReadGraFxStages(cleanAllComments(graFxConfig.GraFxRawConfig));
                     var files = Directory.GetFiles(dir.Value.FullName, "*.bmp", SearchOption.TopDirectoryOnly).ToList();
                     files.ForEach(m =>
                     {
@@ -856,10 +856,10 @@ namespace ZalmeVan.FocusNet.SdCard
                             pixelLines.Add(y, bmpLine);
                         }
 
-                        oDir.BitmapImages.Add(new GraFxBitmap { Name = m, BitmapImage = bmpi, PixelLines = pixelLines });
+                        graFxConfig.BitmapImages.Add(new GraFxBitmap { Name = m, BitmapImage = bmpi, PixelLines = pixelLines });
                     });
 
-                    GraFxDiscovered?.Invoke(this, new GraFxDiscoveredEventArgs() { config = oDir });
+                    GraFxDiscovered?.Invoke(this, new GraFxDiscoveredEventArgs() { config = graFxConfig });
                     i++;
                 }
             }
