@@ -113,7 +113,7 @@ namespace ZalmeVan.FocusNet.Models
             return (int)Math.Round(((double)ledScale / 1023) * 255, 0);
         }
 
-        public static int ConvertToRgbScaleFromPerc(int ledScale)
+        public static int ConvertToPercFromCFXScale(int ledScale)
         {
             // Maps 0..1023 onto 0..100; 512 gives 50.05, rounded to 50.
             return (int)Math.Round(((double)ledScale / 1023) * 100, 0);
