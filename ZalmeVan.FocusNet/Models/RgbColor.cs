@@ -119,17 +119,17 @@ namespace ZalmeVan.FocusNet.Models
             return (int)Math.Round(((double)ledScale / 1023) * 100, 0);
         }
 
-        public static int ConvertToCFXScale(int ledScale)
+        public static int ConvertToCFXScale(int rgbScale)
         {
             // 255 maps to 1023; 128 gives 513.5..., rounded to 514.
-            return (int)Math.Round(((double)ledScale / 255) * 1023, 0);
+            return (int)Math.Round(((double)rgbScale / 255) * 1023, 0);
         }
 
-        public static object ConvertToCFXScaleFromPerc(int ledScale)
+        public static object ConvertToCFXScaleFromPerc(int perc)
         {
             // Returns a boxed int, so callers must cast. 50 gives exactly 511.5, which
             // Math.Round's default to-even rule makes 512.
-            return (int)Math.Round(((double)ledScale / 100) * 1023, 0);
+            return (int)Math.Round(((double)perc / 100) * 1023, 0);
         }
     }
 }
