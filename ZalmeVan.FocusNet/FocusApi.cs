@@ -158,13 +158,13 @@ namespace ZalmeVan.FocusNet
                 SdService.DoHealthCheck();
 
                 CurrentImportActivity = "reading firmware version config";
-                string _programRoot = System.AppDomain.CurrentDomain.BaseDirectory;
+                string programRoot = System.AppDomain.CurrentDomain.BaseDirectory;
                 // Uses the archived config set for this firmware version if its folder exists,
                 // otherwise the default "Config" folder.
-                string configRoot = System.IO.Path.Combine(_programRoot, "Configs", "Archives", SdService.FirmwareVersion);
+                string configRoot = System.IO.Path.Combine(programRoot, "Configs", "Archives", SdService.FirmwareVersion);
                 if (!System.IO.Directory.Exists(configRoot))
                 {
-                    configRoot = System.IO.Path.Combine(_programRoot, "Config");
+                    configRoot = System.IO.Path.Combine(programRoot, "Config");
                 }
 
                 SdService.ConfigRoot = configRoot;
