@@ -17,9 +17,7 @@ namespace ZalmeVan.FocusNet.Parsers
             var index = int.Parse(pv[1]) - 1;
             var Name = lines[1].Split('/')[1];
 
-            var soundFont = new SoundFont() { Index = index, Name = Name };
-
-            return soundFont;
+            return new SoundFont() { Index = index, Name = Name };
         }
     }
 }

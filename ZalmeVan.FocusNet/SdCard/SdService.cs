@@ -749,8 +749,7 @@ namespace ZalmeVan.FocusNet.SdCard
                             rawConfig.Append(Environment.NewLine);
                             rawConfig.Append(Environment.NewLine);
                         }
-                        var result = rawConfig.ToString();
-                        File.WriteAllText(key, result);
+                        File.WriteAllText(key, rawConfig.ToString());
                         filesToCheck[key] = "Success";
                         ConfigFileChecked?.Invoke(this, new ConfigFileCheckedEventArgs() { FilePath = key, Status = "Success", FileChanged = configChanged });
                     }
